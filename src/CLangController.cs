@@ -18,11 +18,36 @@ public class CLangController
 		mIsInitialized = false;
 	}
 
+	// public db access: reads a language file, one table per token set
+	public void LoadData(String in_langFile)
+	{
+		DataSet data = new DataSet();
+		data.ReadXml(in_langFile);
+		mDataContainer = data;
+		mDataFilename = in_langFile;
+		mIsInitialized = true;
+	}
+
+	// public db access: the text of a token in a set, empty where the data lacks either
+	public String GetItem(String in_set, String in_token)
+	{
+		if(mIsInitialized == false || !mDataContainer.Tables.Contains(in_set))
+		{
+			return String.Empty;
+		}
+		DataTable set = mDataContainer.Tables[in_set];
+		if(set.Rows.Count == 0 || !set.Columns.Contains(in_token))
+		{
+			return String.Empty;
+		}
+		return set.Rows[0][in_token].ToString();
+	}
+
 	// public db access
 	public bool SaveData(String in_langFile)
 	{
 
-		// Nothing here sets mIsInitialized to true, so saving stays refused.
+		// Saving is refused until LoadData has read the data.
 		if(mIsInitialized == false)
 		{
 			return false; 
@@ -42,8 +67,7 @@ public class CLangController
 	// public db access
 	public bool SaveData()
 	{
-		// Reuses the last successfully saved filename; before any named save it is null, so this
-		// returns false.
+		// Reuses the file last loaded or saved; before either it is null, so this returns false.
 		return SaveData(mDataFilename);
 	}
 

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using IpptCtrl.Display;
-using IpptCtrl.Selector;
 using IpptCtrl.Buttons;
 using IpptCtrl.FlexibleKey;
 
@@ -839,6 +838,7 @@ namespace software_ippt
 							}
 
 							NativeMethods.BalloonShowText(mSoftPhoneIcon, mlcdCapture.CaptureLcdText(1, 2, mLcdMatrix));
+							mIsBalloonShow = true;
 						}
 					}
 				}

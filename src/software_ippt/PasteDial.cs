@@ -11,7 +11,7 @@ namespace software_ippt
 	public partial class PasteDial : System.Windows.Forms.Form
 	{
 		private int mFeatureBits;
-		private software_ippt.CLangController mLangController;
+		private CLangController mLangController;
 		private System.Windows.Forms.Button cmdDial;
 		private System.Windows.Forms.Button cmdCancel;
 		private System.Windows.Forms.GroupBox grpPrefix;
@@ -462,6 +462,73 @@ namespace software_ippt
 				}
 			}
 			process_textboxes();
+		}
+
+		/// <summary>
+		/// Index of the first character that is not 0-9, * or #; -1 when there is none.
+		/// </summary>
+		private int validate_string(string in_text)
+		{
+			for (int i = 0; i < in_text.Length; i++)
+			{
+				if ("0123456789*#".IndexOf(in_text[i]) < 0)
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// The clipboard's text becomes the phone number; the hidden labels give back the prefix
+		/// choice and numbers of the last Dial ("None" before any).
+		/// </summary>
+		private void PasteDial_Load(object sender, System.EventArgs e)
+		{
+			txtPrefixNum1.Text = mPrefixNum1.Text;
+			txtPrefixNum2.Text = mPrefixNum2.Text;
+			txtPrefixNum3.Text = mPrefixNum3.Text;
+			optPrefixType1.Checked = (mPrefixType.Text == "1");
+			optPrefixType2.Checked = (mPrefixType.Text == "2");
+			optPrefixType3.Checked = (mPrefixType.Text == "3");
+			optPrefixType4.Checked = !(optPrefixType1.Checked || optPrefixType2.Checked || optPrefixType3.Checked);
+			txtPhoneNum.Text = Clipboard.GetText();
+			process_textboxes();
+		}
+
+		/// <summary>
+		/// mDestNum becomes the checked prefix followed by the number's dialable characters.
+		/// </summary>
+		private void cmdDial_Click(object sender, System.EventArgs e)
+		{
+			string prefix = "";
+			mPrefixType.Text = "4";
+			if (optPrefixType1.Checked)
+			{
+				prefix = txtPrefixNum1.Text;
+				mPrefixType.Text = "1";
+			}
+			else if (optPrefixType2.Checked)
+			{
+				prefix = txtPrefixNum2.Text;
+				mPrefixType.Text = "2";
+			}
+			else if (optPrefixType3.Checked)
+			{
+				prefix = txtPrefixNum3.Text;
+				mPrefixType.Text = "3";
+			}
+			mPrefixNum1.Text = txtPrefixNum1.Text;
+			mPrefixNum2.Text = txtPrefixNum2.Text;
+			mPrefixNum3.Text = txtPrefixNum3.Text;
+
+			string number = txtPhoneNum.Text;
+			for (int pos = validate_string(number); pos != -1; pos = validate_string(number))
+			{
+				number = number.Remove(pos, 1);
+			}
+			mDestNum.Text = prefix + number;
+			this.DialogResult = DialogResult.OK;
 		}
 	}
 }
