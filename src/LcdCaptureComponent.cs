@@ -315,9 +315,9 @@ using System;
 		{
 			//IPPT 결과의 LCD는 1,2 두 라인으로 구성되어 있으나 FIELD_RESULT_LCD ICF 파일상에는 0,1 로 맵핑되어 있음.
 			startRow -= 1;		//startRow == 0 ~ endRow == 1;
-			// Counts 24 characters per display line, from the already shifted startRow through
-			// endRow. For example, startRow 1 and endRow 2 become startRow 0 and length (2 - 0 +
-			// 1) * 24 = 72.
+			endRow -= 1;
+			// Counts 24 characters per display line, from startRow through endRow, both shifted.
+			// For example, startRow 1 and endRow 2 become 0 and 1, and length (1 - 0 + 1) * 24 = 48.
 			int length = (endRow-startRow+1)*24;
 
 			// Exceptions below are written into this text instead of being thrown. The result can

@@ -21,7 +21,7 @@ namespace software_ippt
 			mpSelf = this;
 			CParamConfig* config = NativeMethods.GetAppSettings();
 			mLangController = new CLangController();
-			mLangController.LoadData(Path.Combine(Application.StartupPath, NativeMethods.ReadString(config->mLanguageFile)));
+			mLangController.LoadData(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, NativeMethods.ReadString(config->mLanguageFile)));
 			mlcdCapture = new LcdCaptureComponent();
 			mPasteDial = new PasteDial();
 			mEngine = new SoftphoneEngine(this);
@@ -38,8 +38,8 @@ namespace software_ippt
 				{ phoneHook, 2582 }, { funcOnHook, 2561 }, { funcOffHook, 2561 } };
 
 			int x = 0, y = 0;
-			mNormalLayoutBackground = Image.FromFile(Path.Combine(Application.StartupPath, "images", "normal.png"));
-			mCompactLayoutBackground = Image.FromFile(Path.Combine(Application.StartupPath, "images", "compact.png"));
+			mNormalLayoutBackground = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "normal.png"));
+			mCompactLayoutBackground = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "compact.png"));
 			mNormalLayoutRegion = CreateRegion((Bitmap)mNormalLayoutBackground, Color.Magenta, &x, &y);
 			mCompactLayoutRegion = CreateRegion((Bitmap)mCompactLayoutBackground, Color.Magenta, &x, &y);
 
@@ -63,6 +63,7 @@ namespace software_ippt
 			RefreshLayout();
 			mDcTimer.Enabled = true;
 			mWatchTimer.Enabled = true;
+			mPingTimer.Enabled = true;
 			mStateTimer.Enabled = true;
 		}
 
@@ -109,14 +110,12 @@ namespace software_ippt
 			UpdateFeatureHandlers(mFeatureBits);
 			mPasteDial.SetFeatures(mFeatureBits);
 			NativeMethods.PingStart(mPing, mPbxIp, 3000);
-			mPingTimer.Enabled = true;
 			return 0;
 		}
 
 		private unsafe void UninitializeMcsModule()
 		{
 			mIsEngineReady = false;
-			mPingTimer.Enabled = false;
 			NativeMethods.PingStop(mPing);
 			mEngine.Close();
 		}
@@ -250,7 +249,7 @@ namespace software_ippt
 			else if (sender == userRecord && mRecordingMode == 0)
 			{
 				mRecordingMode = 1;
-				NativeMethods.RecorderStart(mRecorder, Path.Combine(Application.StartupPath, NativeMethods.ReadString(NativeMethods.GetAppSettings()->mRecordingFolder)));
+				NativeMethods.RecorderStart(mRecorder, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, NativeMethods.ReadString(NativeMethods.GetAppSettings()->mRecordingFolder)));
 				((ipptext.IBaseControl)userRecord).StartBlink(ipptext.IBaseControl.ELedColors.LED_AMBER, ipptext.IBaseControl.EBlinkCategory.BLINK_08HZ);
 				play_keyclick_tone(30);
 			}
