@@ -92,6 +92,7 @@ public sealed unsafe class Phone : IDisposable
 		config->mShowTypeSelection = 0;
 		config->mPingEnabled = 1;
 		config->mPopUpOnRing = 0;
+		config->mHiddenMode = 0;
 		NativeMethods.mKeyAnswerMode = 0;
 		NativeMethods.mKeyBlockTimeout = 0;
 		in_settings?.Invoke(config);

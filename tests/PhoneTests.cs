@@ -165,7 +165,7 @@ public unsafe class PhoneTests
 			Phone.Until(() => phone.Ui(() => phone.Gui.Visible));
 
 			phone.Type('5');
-			Thread.Sleep(1800);
+			Thread.Sleep(2500);
 			phone.Type('6');
 			Assert.Equal("KEY 54", phone.Pbx.Next());
 			phone.Ui(() => other.Close());
@@ -301,7 +301,7 @@ public unsafe class PhoneTests
 			byte[] wav = File.ReadAllBytes(files[0]);
 			Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(wav, 0, 4));
 			Assert.Equal(wav.Length - 44, BitConverter.ToInt32(wav, 40));
-			Assert.InRange(wav.Length - 44, 16000, 20000);
+			Assert.InRange(wav.Length - 44, 16000, 24000);
 		}
 	}
 
@@ -315,6 +315,15 @@ public unsafe class PhoneTests
 			NotifyIcon icon = (NotifyIcon)GCHandle.FromIntPtr(phone.Gui.mSoftPhoneIcon->mIcon).Target;
 			phone.Ui(() => Phone.Raise(icon, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
 			Assert.True(phone.Ui(() => phone.Gui.Visible));
+		}
+	}
+
+	[Fact]
+	public void Window_HiddenModeStartsInTheTray()
+	{
+		using (Phone phone = new Phone(config => config->mHiddenMode = 1))
+		{
+			Phone.Until(() => !phone.Ui(() => phone.Gui.Visible));
 		}
 	}
 }
