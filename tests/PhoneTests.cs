@@ -65,6 +65,8 @@ public unsafe class PhoneTests
 
 			foreach (string code in new[] { "2562", "2567", "2570", "35", "2572", "2580", "3074", "2561" })
 				Assert.Equal("KEY " + code, phone.Pbx.Next());
+			SoftphoneEngine engine = (SoftphoneEngine)typeof(IpptGui).GetField("mEngine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(phone.Gui);
+			Assert.Equal(30, engine.LastTone);
 		}
 	}
 
