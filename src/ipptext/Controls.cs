@@ -60,9 +60,14 @@ namespace ipptext
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged(e);
+			Region = Round(ClientRectangle);
+		}
+
+		internal static Region Round(Rectangle in_bounds)
+		{
 			GraphicsPath outline = new GraphicsPath();
-			outline.AddEllipse(ClientRectangle);
-			Region = new Region(outline);
+			outline.AddEllipse(in_bounds);
+			return new Region(outline);
 		}
 	}
 
@@ -75,9 +80,7 @@ namespace ipptext
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged(e);
-			GraphicsPath outline = new GraphicsPath();
-			outline.AddEllipse(ClientRectangle);
-			Region = new Region(outline);
+			Region = RoundButton.Round(ClientRectangle);
 		}
 	}
 
