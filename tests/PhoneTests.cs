@@ -35,7 +35,11 @@ public unsafe class PhoneTests
 	{
 		using (Phone phone = new Phone())
 		{
-			Func<SizeF> regionSize = () => phone.Ui(() => phone.Gui.Region.GetBounds(phone.Gui.CreateGraphics()).Size);
+			Func<SizeF> regionSize = () => phone.Ui(() =>
+			{
+				using (Graphics graphics = phone.Gui.CreateGraphics())
+					return phone.Gui.Region.GetBounds(graphics).Size;
+			});
 			Assert.Equal(new SizeF(520, 480), regionSize());
 
 			phone.Click("sysToLayoutCompact");

@@ -9,13 +9,23 @@ namespace IpptCtrl.Buttons
 	/// </summary>
 	public class StandardButton : System.Windows.Forms.Button
 	{
+		private static readonly Font mKeyFont = new Font(FontFamily.GenericSansSerif, 6.5f);
+
 		public StandardButton()
 		{
 			FlatStyle = FlatStyle.Flat;
 			BackColor = Color.Gainsboro;
 			// Keys never take the focus, so Enter and Space reach the window's own handlers.
 			SetStyle(ControlStyles.Selectable, false);
-			Font = new Font(FontFamily.GenericSansSerif, 6.5f);
+			Font = mKeyFont;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			// A round key's region is its own; Mono's finalizer thread must not be left to free it.
+			if (disposing && Region != null)
+				Region.Dispose();
+			base.Dispose(disposing);
 		}
 	}
 

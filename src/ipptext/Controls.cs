@@ -60,14 +60,19 @@ namespace ipptext
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged(e);
-			Region = Round(ClientRectangle);
+			Round(this);
 		}
 
-		internal static Region Round(Rectangle in_bounds)
+		internal static void Round(Control in_key)
 		{
-			GraphicsPath outline = new GraphicsPath();
-			outline.AddEllipse(in_bounds);
-			return new Region(outline);
+			Region previous = in_key.Region;
+			using (GraphicsPath outline = new GraphicsPath())
+			{
+				outline.AddEllipse(in_key.ClientRectangle);
+				in_key.Region = new Region(outline);
+			}
+			if (previous != null)
+				previous.Dispose();
 		}
 	}
 
@@ -80,7 +85,7 @@ namespace ipptext
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged(e);
-			Region = RoundButton.Round(ClientRectangle);
+			RoundButton.Round(this);
 		}
 	}
 

@@ -16,9 +16,9 @@ public static unsafe partial class NativeMethods
 	private const int mSampleRate = 8000;
 
 	/// <summary>
-	/// Opens a new file in in_folder and returns its path.
+	/// Opens a new file in in_folder.
 	/// </summary>
-	public static string RecorderStart(CRecorder* in_recorder, string in_folder)
+	public static void RecorderStart(CRecorder* in_recorder, string in_folder)
 	{
 		Directory.CreateDirectory(in_folder);
 		string name = "rec_" + DateTime.Now.ToString("yyyyMMdd_HHmmss");
@@ -30,7 +30,6 @@ public static unsafe partial class NativeMethods
 		WriteWavHeader(file, 0);
 		in_recorder->mFile = GCHandle.ToIntPtr(GCHandle.Alloc(file));
 		in_recorder->mStartTicks = DateTime.UtcNow.Ticks;
-		return path;
 	}
 
 	/// <summary>

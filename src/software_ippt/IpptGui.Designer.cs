@@ -168,6 +168,11 @@ namespace software_ippt
 				mDtmTimer.Dispose();
 				mEngine.Close();
 				NativeMethods.PingStop(mPing);
+				mNormalLayoutRegion.Dispose();
+				mCompactLayoutRegion.Dispose();
+				Region.Dispose();
+				mNormalLayoutBackground.Dispose();
+				mCompactLayoutBackground.Dispose();
 				if (components != null)
 					components.Dispose();
 			}

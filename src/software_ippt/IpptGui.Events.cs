@@ -316,7 +316,9 @@ namespace software_ippt
 		private void EventsSys_LayoutClick(object sender, EventArgs e)
 		{
 			mNormalLayout = sender == sysToLayoutNormal;
+			Region previous = Region;
 			RefreshLayout();
+			previous.Dispose();
 			// The window takes the layout's size too, for window systems that only clip its painting to the region.
 			ClientSize = BackgroundImage.Size;
 		}
