@@ -144,17 +144,30 @@ public unsafe class PhoneTests
 	}
 
 	[Fact]
-	public void Ringing_KeyAnswerSendsSpPhoneOnceAndDropsTheKey()
+	public void Ringing_KeyAnswerInBalloonModeSendsSpPhoneOnceAndDropsOnlyTheAnsweringKey()
 	{
 		using (Phone phone = new Phone(config => NativeMethods.mKeyAnswerMode = 1))
 		{
+			MultiStateButton ring = phone.Find<MultiStateButton>("diodeMW");
+			phone.Ui(() => phone.Gui.Focus());
 			phone.Pbx.Send("LED 3584 4");
-			Phone.Until(() => phone.Ui(() => phone.Find<MultiStateButton>("diodeMW").mBlinkTimer.Enabled));
+			Phone.Until(() => phone.Ui(() => ring.mBlinkTimer.Enabled));
+			// The balloon leaves the keyboard with the phone.
+			Assert.True(phone.Ui(() => phone.Gui.Focused));
+			phone.Press(Keys.Up);
+			phone.Press(Keys.D5);
+			phone.Type('5');
+
+			phone.Pbx.Send("LED 3584 0");
+			Phone.Until(() => phone.Ui(() => !ring.mBlinkTimer.Enabled));
+			phone.Pbx.Send("LED 3584 4");
+			Phone.Until(() => phone.Ui(() => ring.mBlinkTimer.Enabled));
 			phone.Press(Keys.A);
 			phone.Type('a');
+			phone.Press(Keys.D5);
 			phone.Type('5');
-			Assert.Equal("KEY 2561", phone.Pbx.Next());
-			Assert.Equal("KEY 53", phone.Pbx.Next());
+			foreach (string code in new[] { "2561", "53", "2561", "53" })
+				Assert.Equal("KEY " + code, phone.Pbx.Next());
 		}
 	}
 
@@ -163,10 +176,10 @@ public unsafe class PhoneTests
 	{
 		using (Phone phone = new Phone(config => { config->mPopUpOnRing = 1; NativeMethods.mKeyBlockTimeout = 1500; }))
 		{
+			// The user works in the phone's window, then minimizes it.
+			phone.Ui(() => phone.Gui.Focus());
 			phone.Click("sysMinimize");
 			Assert.False(phone.Ui(() => phone.Gui.Visible));
-			// The user works in another window meanwhile.
-			Form other = phone.Ui(() => { Form form = new Form(); form.Show(); form.Activate(); return form; });
 			phone.Pbx.Send("LED 3584 4");
 			Phone.Until(() => phone.Ui(() => phone.Gui.Visible));
 
@@ -174,7 +187,6 @@ public unsafe class PhoneTests
 			Thread.Sleep(2500);
 			phone.Type('6');
 			Assert.Equal("KEY 54", phone.Pbx.Next());
-			phone.Ui(() => other.Close());
 		}
 	}
 

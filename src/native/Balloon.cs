@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -64,7 +65,12 @@ public static unsafe partial class NativeMethods
 	{
 		NotifyIcon icon = BalloonIcon(in_balloon);
 		icon.BalloonTipText = in_text;
+		// Showing the balloon takes the keyboard focus; the control that had it gets it back.
+		Form active = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.ContainsFocus);
+		Control focused = active == null || active.Focused ? active : active.ActiveControl;
 		icon.ShowBalloonTip(in_balloon->mTimeout);
+		if (focused != null)
+			focused.Focus();
 	}
 
 	public static void BalloonHide(notifyBalloon* in_balloon)

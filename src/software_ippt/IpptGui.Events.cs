@@ -285,6 +285,8 @@ namespace software_ippt
 		/// </summary>
 		private void Events_KeyDown(object sender, KeyEventArgs e)
 		{
+			// Only the answering key's own character is dropped (an arrow types none).
+			mAnyKeyAnswer = false;
 			if (mPhoneRing && CheckValidKey(e))
 			{
 				mPhoneRing = false;

@@ -794,7 +794,7 @@ namespace software_ippt
 								HWND__* fromHwnd = (HWND__*)ipHwnd.ToPointer();
 								HWND__* toHwnd = hWndActive;
 
-								if (!this.ContainsFocus)
+								if (!this.ContainsFocus || mIsMinimize)
 								{
 									uint val1 = NativeMethods.GetWindowThreadProcessId(toHwnd, null);
 									uint val2 = NativeMethods.GetWindowThreadProcessId(fromHwnd, null);
